@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public static class DebugControl
+{
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    static void OnBeforeSceneLoadRuntimeMethod()
+    {
+        Debug.logger.logEnabled = false;
+    }
+}
