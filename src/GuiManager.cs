@@ -56,6 +56,8 @@ public class GuiManager : Singleton<GuiManager> {
 
 	GameObject ShareWindow;
 
+	public const string StoreUrl = "https://play.google.com/store/apps/details?id=com.Beldedex.HappyInvestor";
+
 	public bool PlayButtonClicked { get; set; }
 	public bool GameExit { get; set; }
 	public bool NewGame { get; set; }
@@ -324,7 +326,7 @@ public class GuiManager : Singleton<GuiManager> {
 	public void OnStarButtonClick()
 	{
 		SingletonPersistent<SoundsManager>.Instance.PlayClick();
-		Application.OpenURL("https://play.google.com/store/apps/details?id=com.Beldedex.HappyInvestor");
+		Application.OpenURL(StoreUrl);
 	}
 
 	public void OnShareButtonClick()

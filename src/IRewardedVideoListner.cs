@@ -1,0 +1,4 @@
+public interface IRewardedVideoListner
+{
+	void onRewardedVideoFinished();
+}
