@@ -36,6 +36,9 @@ public class BuildsManager : Singleton<BuildsManager>
             Builds[tmp.Id] = tmp;
             Builds[tmp.Id].Initialize();
         }
+
+        // A reloaded scene brings new builds, which take the current person's options at once.
+        UpdateBuildsOptions();
     }
 
     public void UpdateBuildsOptions()

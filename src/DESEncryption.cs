@@ -35,7 +35,7 @@ public static class DESEncryption
             using (var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
             {
                 var plain = new byte[encryptedBytes.Length];
-                csDecrypt.Read(plain, 0, plain.Length);
+                csDecrypt.ReadAtLeast(plain, plain.Length, false);
                 return Encoding.UTF8.GetString(plain).Trim("\0".ToCharArray());
             }
         }

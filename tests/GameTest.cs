@@ -43,6 +43,18 @@ public abstract class GameTest : IDisposable
         Player.Wait(0.1f);
     }
 
+    protected static string Output
+    {
+        get { return Player.Output.ToString(); }
+    }
+
+    /// <summary>Taps the build and pays on its card.</summary>
+    protected static void Invest(int build)
+    {
+        Player.Tap("City/Build" + build);
+        Player.Click(Card(build) + "InvestRequest/Card/PayButton");
+    }
+
     protected static bool Shown(string path)
     {
         GameObject target = Player.Find(path);
