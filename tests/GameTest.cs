@@ -28,6 +28,12 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         Player.Reset();
+        Launch();
+    }
+
+    /// <summary>Starts the game on this test's saves, with the stand-ins as they are.</summary>
+    protected void Launch()
+    {
         PlayerPrefs.FilePath = Prefs;
         SceneManager.AddScene(0, MainScene.Build);
         Player.Start();

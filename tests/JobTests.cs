@@ -214,6 +214,8 @@ public class JobTests : GameTest
         Assert.True(SoundsManager.Instance.IsSoundsEnabled());
         Assert.False(SoundsManager.Instance.IsMusicEnabled());
         Assert.False(GameManager.Instance.IsShadowsEnabled());
+        Player.Click("Canvas/MainMenu/PlayButton");
+        Assert.False(Shown("Canvas/Tutorial"));
     }
 
     [Fact]
