@@ -49,7 +49,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Behaviour.Ready = false;
             Time.Frames = 0;
-            Input.Down = Input.Held = Input.Up = false;
+            Input.Down = Input.Up = false;
             Input.Key = null;
             Input.mousePosition = Vector3.zero;
             Random.Source = new System.Random();
@@ -187,10 +187,9 @@ namespace UnityEngine
                 return;
             }
             Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
-            Input.Down = Input.Held = true;
+            Input.Down = true;
             Frame();
             Input.Up = true;
-            Input.Held = false;
             Frame();
         }
 
@@ -198,7 +197,7 @@ namespace UnityEngine
         public static void Drag(float dx)
         {
             Input.mousePosition = new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0);
-            Input.Down = Input.Held = true;
+            Input.Down = true;
             Frame();
             for (int i = 0; i < 5; i++)
             {
@@ -206,7 +205,6 @@ namespace UnityEngine
                 Frame();
             }
             Input.Up = true;
-            Input.Held = false;
             Frame();
         }
 

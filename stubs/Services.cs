@@ -93,9 +93,7 @@ namespace GoogleMobileAds.Api
 {
     public enum Gender
     {
-        Unknown,
-        Male,
-        Female
+        Male
     }
 
     public class AdRequest

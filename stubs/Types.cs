@@ -64,11 +64,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
-
-        public override string ToString()
-        {
-            return string.Format("({0:0.##}, {1:0.##}, {2:0.##})", x, y, z);
-        }
     }
 
     public struct Quaternion
@@ -124,11 +119,6 @@ namespace UnityEngine
         {
             get { return (float)Now; }
         }
-
-        public static float deltaTime
-        {
-            get { return 0.02f; }
-        }
     }
 
     public static class Screen
@@ -147,10 +137,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
@@ -164,7 +151,6 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition;
         internal static bool Down;
-        internal static bool Held;
         internal static bool Up;
         internal static string Key;
 
@@ -183,11 +169,6 @@ namespace UnityEngine
             return button == 0 && Down;
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && Held;
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return button == 0 && Up;
@@ -201,7 +182,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main
@@ -469,8 +449,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     /// <summary>Holds the scene builders by index; a load takes effect at the end of the frame.</summary>
