@@ -95,18 +95,15 @@ namespace UnityEngine
             Start();
             Time.Frames++;
             MonoBehaviour[] behaviours = GameObject.Live().SelectMany(g => g.Components).OfType<MonoBehaviour>().ToArray();
-            foreach (MonoBehaviour behaviour in behaviours.Where(b => b.Enabled && !b.Started))
+            foreach (MonoBehaviour behaviour in behaviours)
             {
-                if (behaviour.Enabled)
-                {
-                    behaviour.Started = true;
-                    behaviour.Call("Start");
-                }
+                StartIfDue(behaviour);
             }
             foreach (string message in new[] { "Update", "FixedUpdate" })
             {
                 foreach (MonoBehaviour behaviour in behaviours)
                 {
+                    StartIfDue(behaviour);
                     if (behaviour.Enabled)
                     {
                         behaviour.Call(message);
@@ -127,6 +124,16 @@ namespace UnityEngine
             if (Application.QuitAsked)
             {
                 Quit();
+            }
+        }
+
+        /// <summary>Start comes before a behaviour's first Update, also for one enabled during this frame.</summary>
+        static void StartIfDue(MonoBehaviour behaviour)
+        {
+            if (behaviour.Enabled && !behaviour.Started)
+            {
+                behaviour.Started = true;
+                behaviour.Call("Start");
             }
         }
 

@@ -30,9 +30,11 @@ public class RuleTests : GameTest
     {
         Play();
         Build(0).DurationInSeconds = 3600;
+        Build(1).DurationInSeconds = 45;
         GameManager.Instance.Money = 99;
         Player.Tap("City/Build0");
         Assert.Equal("1h", Text(Card(0) + "InvestRequest/Card/TimeIcon/TimeText"));
+        Assert.Equal("45sec.", Text(Card(1) + "InvestRequest/Card/TimeIcon/TimeText"));
         Assert.Equal("5min.", Text(Card(2) + "InvestRequest/Card/TimeIcon/TimeText"));
         Assert.False(Player.Find(Card(0) + "InvestRequest/Card/PayButton").GetComponent<UnityEngine.UI.Button>().interactable);
         Player.Click("Canvas/BuildsMarket/BackButton");
