@@ -29,7 +29,7 @@ public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 		}
 	}
 
-	protected void EnsureInitialized()
+	private void EnsureInitialized()
 	{
 		if (mInitialized == false)
 		{
