@@ -194,6 +194,13 @@ public class AdmobManager: SingletonPersistent<AdmobManager>
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
         MonoBehaviour.print("HandleInterstitialClosed event received");
+        // After a click that left the app, that handler has already destroyed this ad and asked
+        // for the next one.
+        if (sender != Interstitial)
+        {
+            return;
+        }
+
         if (Interstitial != null)
         {
             Interstitial.Destroy();
@@ -210,6 +217,7 @@ public class AdmobManager: SingletonPersistent<AdmobManager>
         if (Interstitial != null)
         {
             Interstitial.Destroy();
+            Interstitial = null;
         }
 
         Invoke("RequestInterstitial", InterstitialTimeout);

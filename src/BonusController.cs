@@ -43,6 +43,8 @@ public class BonusController : MonoBehaviour
         transform.localRotation = StartRotation;
         transform.localScale = StartScale;
 
+        // A Hide still pending from the last HideBonus would otherwise deactivate this showing.
+        CancelInvoke("Hide");
         gameObject.SetActive(true);
         BonusAnimanion.Play("ItemIn");
         // Queued so the looping "Item" clip starts only after "ItemIn" ends.

@@ -38,8 +38,8 @@ public class Build : MonoBehaviour
 
     public virtual void SetState(State_t state)
     {
-        // Setting the state it already has is not ignored; when the state is BUILDING it restarts
-        // the build animation.
+        // Setting the state it already has is not ignored; setting BUILDING, new or again, shows
+        // the object and (re)starts the build animation.
         if (state != State)
         {
             State = state;
@@ -50,12 +50,11 @@ public class Build : MonoBehaviour
                 gameObject.SetActive(false);
             }
         }
-        else
+
+        if (State == State_t.BUILDING)
         {
-            if (State == State_t.BUILDING)
-            {
-                Animation.Play("BuildBlou");
-            }
+            gameObject.SetActive(true);
+            Animation.Play("BuildBlou");
         }
     }
 

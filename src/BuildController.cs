@@ -81,7 +81,7 @@ public class BuildController : MonoBehaviour
             Debug.Log("random: " + random);
 
             if (random < InvestingProbability)
-                InvestingRevenue = Random.Range(InvestingRevenueMin, InvestingRevenueMax);
+                InvestingRevenue = Random.Range(InvestingRevenueMin, InvestingRevenueMax + 1);
 
             Debug.Log("InvestingRevenue: " + InvestingRevenue);
             Singleton<GuiManager>.Instance.UpdateGUI(this);

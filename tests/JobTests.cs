@@ -76,7 +76,7 @@ public class JobTests : GameTest
         Play();
         Build(0).InvestingProbability = 100;
         Build(0).InvestingRevenueMin = 400;
-        Build(0).InvestingRevenueMax = 401;
+        Build(0).InvestingRevenueMax = 400;
         Invest(0);
         Player.Wait(11.2f);
         int expected = Money + 400;

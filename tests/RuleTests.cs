@@ -67,7 +67,24 @@ public class RuleTests : GameTest
         Invest(0);
         Build(0).RemainTime = 0;
         Player.Wait(1);
-        Assert.InRange(Build(0).InvestingRevenue, 50, 299);
+        Assert.InRange(Build(0).InvestingRevenue, 50, 300);
+    }
+
+    [Fact]
+    public void BuildPlaysItsBuildAnimationBeforeItIsReady()
+    {
+        GameObject node = new GameObject("Build");
+        node.AddComponent<Animation>().clips = new[] { new AnimationClip { name = "BuildBlou", length = 1 } };
+        Build build = node.AddComponent<Build>();
+        build.Initialize();
+        build.SetState(global::Build.State_t.NOT_YET_BUILT);
+        Assert.False(node.activeSelf);
+        build.SetState(global::Build.State_t.BUILDING);
+        Assert.True(node.activeSelf);
+        Player.Wait(0.5f);
+        Assert.Equal(global::Build.State_t.BUILDING, build.State);
+        Player.Wait(0.6f);
+        Assert.Equal(global::Build.State_t.READY_TO_INVESTING, build.State);
     }
 
     [Fact]
