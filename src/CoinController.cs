@@ -34,6 +34,7 @@ public class CoinController : MonoBehaviour
         transform.localRotation = StartRotation;
         transform.localScale = StartScale;
 
+        CancelInvoke("Hide");
         gameObject.SetActive(true);
         CoinAnimanion.Play("ItemIn");
         CoinAnimanion.PlayQueued("Item");
