@@ -72,44 +72,41 @@ public class BuildCard : MonoBehaviour, IRewardedVideoListner
     {
         // Every lookup depends on the exact child names in the prefab; a renamed child leads to a
         // null reference here.
-        Transform irt = transform.Find("InvestRequest");
-        InvestRequest = irt.gameObject;
-        Transform irct = irt.Find("Card");
-        Transform paybtt = irct.Find("PayButton");
-        PayButton = paybtt.GetComponent<Button>();
-        PayButtonText = paybtt.Find("CostText").GetComponent<Text>();
-        RequestMoneyText = irct.Find("MoneyIcon").Find("MoneyText").GetComponent<Text>();
-        RequestTimeText = irct.Find("TimeIcon").Find("TimeText").GetComponent<Text>();
-        RequestChanceText = irct.Find("ChanceIcon").Find("ChanceText").GetComponent<Text>();
-        RequestImage = irct.Find("BigCircle").GetComponent<Image>();
-        RequestBuildNameText = irct.Find("BuildName").GetComponent<Text>();
+        Transform investRequest = transform.Find("InvestRequest");
+        InvestRequest = investRequest.gameObject;
+        Transform requestCard = investRequest.Find("Card");
+        Transform payButton = requestCard.Find("PayButton");
+        PayButton = payButton.GetComponent<Button>();
+        PayButtonText = payButton.Find("CostText").GetComponent<Text>();
+        RequestMoneyText = requestCard.Find("MoneyIcon").Find("MoneyText").GetComponent<Text>();
+        RequestTimeText = requestCard.Find("TimeIcon").Find("TimeText").GetComponent<Text>();
+        RequestChanceText = requestCard.Find("ChanceIcon").Find("ChanceText").GetComponent<Text>();
+        RequestImage = requestCard.Find("BigCircle").GetComponent<Image>();
+        RequestBuildNameText = requestCard.Find("BuildName").GetComponent<Text>();
 
 
-        Transform ipt = transform.Find("InvestProgress");
-        InvestProgress = ipt.gameObject;
-        Transform ipct = ipt.Find("Card");
-        ProgressTimerText = ipct.Find("TimerText").GetComponent<Text>();
-        Transform p1 = ipct.Find("Progressbar1");
-        Transform p2 = p1.Find("Progressbar2");
-        ProgressBar = (RectTransform)p2;
-        Transform button = ipct.Find("WatchVideoButton");
-        WatchVideoButton = button.GetComponent<Button>();
+        Transform investProgress = transform.Find("InvestProgress");
+        InvestProgress = investProgress.gameObject;
+        Transform progressCard = investProgress.Find("Card");
+        ProgressTimerText = progressCard.Find("TimerText").GetComponent<Text>();
+        ProgressBar = (RectTransform)progressCard.Find("Progressbar1").Find("Progressbar2");
+        WatchVideoButton = progressCard.Find("WatchVideoButton").GetComponent<Button>();
         // Stays off until Update sees a loaded rewarded video.
         WatchVideoButton.interactable = false;
-        ProgressMoneyText = ipt.Find("MoneyIcon").Find("MoneyText").GetComponent<Text>();
-        ProgressTimeText = ipt.Find("TimeIcon").Find("TimeText").GetComponent<Text>();
-        ProgressChanceText = ipt.Find("ChanceIcon").Find("ChanceText").GetComponent<Text>();
-        ProgressBuildNameText = ipct.Find("BuildName").GetComponent<Text>();
+        ProgressMoneyText = investProgress.Find("MoneyIcon").Find("MoneyText").GetComponent<Text>();
+        ProgressTimeText = investProgress.Find("TimeIcon").Find("TimeText").GetComponent<Text>();
+        ProgressChanceText = investProgress.Find("ChanceIcon").Find("ChanceText").GetComponent<Text>();
+        ProgressBuildNameText = progressCard.Find("BuildName").GetComponent<Text>();
 
-        Transform vt = transform.Find("Victory");
-        Victory = vt.gameObject;
-        Transform vct = vt.Find("Card");
-        VictoryMoneyText = vct.Find("TextMoney").GetComponent<Text>();
-        VictoryPersons = vct.Find("Persons");
+        Transform victory = transform.Find("Victory");
+        Victory = victory.gameObject;
+        Transform victoryCard = victory.Find("Card");
+        VictoryMoneyText = victoryCard.Find("TextMoney").GetComponent<Text>();
+        VictoryPersons = victoryCard.Find("Persons");
 
-        Transform dt = transform.Find("Defeat");
-        Defeat = dt.gameObject;
-        DefeatPersons = dt.Find("Card").Find("Persons");
+        Transform defeat = transform.Find("Defeat");
+        Defeat = defeat.gameObject;
+        DefeatPersons = defeat.Find("Card").Find("Persons");
     }
 
     /// <summary>
@@ -215,14 +212,14 @@ public class BuildCard : MonoBehaviour, IRewardedVideoListner
                     ProgressTimerText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remainHours, remainMinutes, remainSeconds);
 					Debug.Log("00000000000");
 
-					var sd = ProgressBar.sizeDelta;
+					var sizeDelta = ProgressBar.sizeDelta;
 					// The fraction counts one second ahead; with a duration of 60 and 59 remaining
 					// it is 2/60. A duration of 0 gives a non-finite value or NaN here.
-					sd.x = (float)(buildController.DurationInSeconds - buildController.RemainTime+1) / (float)buildController.DurationInSeconds;
+					sizeDelta.x = (float)(buildController.DurationInSeconds - buildController.RemainTime+1) / buildController.DurationInSeconds;
 					// The width goes from 300 up to 1580; Clamp01 keeps values past the ends, such
 					// as a fraction over 1, inside that range.
-					sd.x = 300 + 1280 * Mathf.Clamp01(sd.x);
-					ProgressBar.sizeDelta =sd;
+					sizeDelta.x = 300 + 1280 * Mathf.Clamp01(sizeDelta.x);
+					ProgressBar.sizeDelta =sizeDelta;
 
                     ProgressRemainSeconds = buildController.RemainTime;
                 }
