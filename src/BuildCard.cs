@@ -119,7 +119,7 @@ public class BuildCard : MonoBehaviour, IRewardedVideoListner
 
         if (buildController.State == BuildController.State_t.READY_TO_INVESTING)
         {
-            InvestProgress.gameObject.SetActive(false);
+            InvestProgress.SetActive(false);
             Victory.SetActive(false);
             Defeat.SetActive(false);
 
@@ -181,14 +181,14 @@ public class BuildCard : MonoBehaviour, IRewardedVideoListner
                 BuildImage = buildController.BuildImage;
             }
 
-            InvestRequest.gameObject.SetActive(true);
+            InvestRequest.SetActive(true);
 
             RequestFirstUpdate = false;
         }
         else
             if (buildController.State == BuildController.State_t.INVESTING_IN_PROCESS)
             {
-                InvestRequest.gameObject.SetActive(false);
+                InvestRequest.SetActive(false);
                 Victory.SetActive(false);
                 Defeat.SetActive(false);
 
@@ -241,15 +241,15 @@ public class BuildCard : MonoBehaviour, IRewardedVideoListner
                     ProgressProbability = buildController.InvestingProbability;
                 }
 
-                InvestProgress.gameObject.SetActive(true);
+                InvestProgress.SetActive(true);
 
                 ProgressFirstUpdate = false;
             }
             else
                 if (buildController.State == BuildController.State_t.INVESTING_COMPLETE)
                 {
-                    InvestRequest.gameObject.SetActive(false);
-                    InvestProgress.gameObject.SetActive(false);
+                    InvestRequest.SetActive(false);
+                    InvestProgress.SetActive(false);
 
                     // Only a revenue above zero counts as a win; zero or less shows the defeat
                     // panel.

@@ -364,7 +364,7 @@ public class GuiManager : Singleton<GuiManager> {
 	public void UpdateGUI(BuildController build = null)
 	{
 		// Main Menu
-		if (MainMenu.gameObject.activeSelf)
+		if (MainMenu.activeSelf)
 		{
 			if (MainMenuFirstUpdate || MainMoney != SingletonPersistent<GameManager>.Instance.Money)
 			{
@@ -392,7 +392,7 @@ public class GuiManager : Singleton<GuiManager> {
 		}
 
 		// Up Menu
-		if (UpMenu.gameObject.activeSelf)
+		if (UpMenu.activeSelf)
 		{
 			if (UpMenuFirstUpdate || UpMoney != SingletonPersistent<GameManager>.Instance.Money)
 			{
