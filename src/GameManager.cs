@@ -11,7 +11,7 @@ public class GameManager : SingletonPersistent<GameManager>, IRewardedVideoListn
 	}
 
 	public int Money = 1000;
-	public GameManager.GameState_t GameState;
+	public GameState_t GameState;
 	private int StartMoney;
 	public int MoneyReducePerSecond = 1;
 	public int BestScore;

@@ -432,7 +432,7 @@ public class GuiManager : Singleton<GuiManager> {
 		{
 			SingletonPersistent<SoundsManager>.Instance.PlayBestScore();
 
-			NewBestPanelState = GuiManager.PanelState_t.SHOWING;
+			NewBestPanelState = PanelState_t.SHOWING;
 			NewBestPanel.gameObject.SetActive(true);
 			NewBestAnimation.Play("BestScore_In");
 
