@@ -32,9 +32,9 @@ public class BuildsManager : Singleton<BuildsManager>
         Builds = new BuildController[builds.Length];
         foreach (GameObject build in builds)
         {
-            var tmp = build.GetComponent<BuildController>();
-            Builds[tmp.Id] = tmp;
-            Builds[tmp.Id].Initialize();
+            var buildController = build.GetComponent<BuildController>();
+            Builds[buildController.Id] = buildController;
+            Builds[buildController.Id].Initialize();
         }
 
         // A reloaded scene brings new builds, which take the current person's options at once.
