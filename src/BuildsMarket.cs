@@ -165,11 +165,11 @@ public class BuildsMarket : Singleton<BuildsMarket>
         int prevIndex = Index;
         if (DragX > ReferenceResolutionX * 0.1f)
         {
-            Index = Mathf.Max(Index -= 1, 0);
+            Index = Mathf.Max(Index - 1, 0);
         }
         else if (DragX < -ReferenceResolutionX * 0.1f)
         {
-            Index = Mathf.Min(Index += 1, TargetPosX.Length - 1);
+            Index = Mathf.Min(Index + 1, TargetPosX.Length - 1);
         }
 
         Marker.localPosition = MarkerPositions[Index];
